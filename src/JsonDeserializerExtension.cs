@@ -5,6 +5,7 @@ namespace Box.FileSharing.Providers.V2
     using System.Net;
     using RestSharp;
     using RestSharp.Deserializers;
+    using RestSharp.Serialization.Json;
 
     /// <summary>
     /// Extends the <see cref="JsonDeserializer"/>
@@ -123,6 +124,16 @@ namespace Box.FileSharing.Providers.V2
             }
 
             public HttpStatusCode StatusCode
+            {
+                get; set;
+            }
+
+            public bool IsSuccessful
+            {
+                get; set;
+            }
+
+            public Version ProtocolVersion
             {
                 get; set;
             }

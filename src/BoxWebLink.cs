@@ -1,0 +1,9 @@
+namespace Box.FileSharing.Providers.V2
+{
+    /// <summary>
+    /// A web link
+    /// </summary>
+    public class BoxWebLink : BoxResource
+    {
+    }
+}
