@@ -37,7 +37,7 @@ namespace Box.FileSharing.Providers.V2.Tests
                 var info = BoxEditClientInfo.Create(environment, new SectionConfiguration("id", "secret", "http://localhost:1"));
 
                 Assert.Equal("http://registry:2/2.0", info.ContentBaseUrl);
-                Assert.Equal("http://localhost:1/upload", info.UploadBaseUrl);
+                Assert.Equal("http://localhost:1/upload/2.0", info.UploadBaseUrl);
                 Assert.Equal("http://localhost:1", info.AuthenticationBaseUrl);
             }
             finally

@@ -25,7 +25,7 @@ namespace Box.FileSharing.Providers.V2.Tests
             section["clientSecret"] = clientSecret;
             section["authenticationBaseUrl"] = baseUrl;
             section["contentBaseUrl"] = baseUrl + "/2.0";
-            section["uploadBaseUrl"] = baseUrl + "/upload";
+            section["uploadBaseUrl"] = baseUrl + "/upload/2.0";
         }
 
         /// <summary>
