@@ -117,10 +117,7 @@ namespace Box.FileSharing.Providers.V2
         public IBoxResponse<bool> PreFlightNewFile(FileSession session, string fileName, string parentId, long size, out BoxPreflightCheck preflightResult, IRestClientFactory factory = null)
         {
             preflightResult = null;
-            // The request is built once, and the lambda returns this same instance on every call,
-            // including a retry after a token refresh.
-            var request = RequestBuilder.BuildPreFlightRequestNewFile(fileName, parentId, size);
-            var response = ExecuteV2<BoxPreflightCheck>(() => request, session, factory);
+            var response = ExecuteV2<BoxPreflightCheck>(() => RequestBuilder.BuildPreFlightRequestNewFile(fileName, parentId, size), session, factory);
 
             // Success is true only for 200 and ResponseObject only for 204, so the two are never
             // true together.
@@ -139,8 +136,7 @@ namespace Box.FileSharing.Providers.V2
         /// <returns>The response</returns>
         public IBoxResponse<bool> PreFlightNewVersion(FileSession session, long size, out BoxPreflightCheck preflightResult, IRestClientFactory factory = null)
         {
-            var request = RequestBuilder.BuildPreFlightRequestNewVersion(session, size);
-            var response = ExecuteV2<BoxPreflightCheck>(() => request, session, factory);
+            var response = ExecuteV2<BoxPreflightCheck>(() => RequestBuilder.BuildPreFlightRequestNewVersion(session, size), session, factory);
 
             var result = new BoxResponse<bool> { ResponseObject = (response.StatusCode == HttpStatusCode.NoContent), Success = (response.StatusCode == HttpStatusCode.OK), StatusCode = response.StatusCode };
             preflightResult = response.ResponseObject;
@@ -424,10 +420,8 @@ namespace Box.FileSharing.Providers.V2
 
                         if (progress != null)
                         {
-                            // The percentage is of the whole body, including header and footer, so
-                            // file bytes alone stay below 100. Example: header 100, file 800 and
-                            // footer 100 bytes end at 80.
-                            progress.Report((int)(((double)dSize / length) * 100));
+                            // The percentage is of the file's bytes, so a finished upload ends at 100.
+                            progress.Report((int)(((double)dSize / size) * 100));
                         }
                     }
 
@@ -706,6 +700,11 @@ namespace Box.FileSharing.Providers.V2
 
             if (ShouldRetryOperation(rest_response, session))
             {
+                if (Instance.TokenRefreshed != null)
+                {
+                    Instance.TokenRefreshed.InvokeAsync(Instance, new TokenRefreshedEventArgs(session.Token));
+                }
+
                 // Only one retry is made; a second 401 reaches the throw below.
                 rest_response = client.Execute(AddAuthHeader(request(), session));
             }

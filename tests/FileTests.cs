@@ -49,7 +49,7 @@ namespace Box.FileSharing.Providers.V2.Tests
                 Assert.Equal("b.txt", file.Name);
                 Assert.Equal(10, file.Size);
                 Assert.Equal("87acec17cd9dcd20a716cc2cf67417b71c8a7016", file.Sha1);
-                Assert.NotEmpty(progress.Values);
+                Assert.Equal(100, progress.Values.Last());
                 var clash = Assert.Throws<BoxException>(() => box.PreFlightNewFile(api.Session, "B.TXT", "0", 10, out preflight));
                 Assert.Equal(HttpStatusCode.Conflict, clash.StatusCode);
                 File.Delete(path);
