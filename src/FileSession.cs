@@ -268,8 +268,9 @@ namespace Box.FileSharing.Providers.V2
 		[ExcludeFromCodeCoverage]
 		public void RefreshTokens(string authCode, string uniqueFileId)
 		{
-			// DownloadTokens writes under the current UniqueFileId, while the read-back uses the
-			// uniqueFileId argument.
+			// DownloadTokens writes under UniqueFileId, so it is set first for the read-back to
+			// find the token under the uniqueFileId argument.
+			UniqueFileId = uniqueFileId;
 			DownloadTokens(authCode);
 			Token = GetToken(uniqueFileId, FileID);
 		}

@@ -76,9 +76,9 @@ namespace Box.FileSharing.Providers.V2
 					cachedInstance.SetToken(cachedInstance.Token);
 				}
 
-				// Only SharedLink is replaced on the cached path, even with null; SharedAccessCode
-				// keeps its first value.
+				// Both are replaced on the cached path, even with null.
 				cachedInstance.SharedLink = sharedLink;
+				cachedInstance.SharedAccessCode = sharedAccessCode;
 
 				return cachedInstance;
 			}
