@@ -1,3 +1,6 @@
+// The registry test changes a base URL that every client info reads, so tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Box.FileSharing.Providers.V2.Tests
 {
     using Box.Edit.Abstractions;

@@ -16,7 +16,7 @@ namespace Box.FileSharing.Providers.V2.Tests
         private readonly BoxV2 box = BoxV2.GetInstance();
 
         [Fact]
-        public void FileInformationIsFoundMissingOrTrashed()
+        public void FileInformationIsFoundMissingTrashedOrUnauthorized()
         {
             using (var api = new SignedIn())
             {
@@ -29,6 +29,8 @@ namespace Box.FileSharing.Providers.V2.Tests
                 Assert.Equal(GetFileInformationResult.NotFound, api.Factory.GetServiceInstance("999", api.UniqueFileId, null).GetFileInformation(out file));
                 api.Server.Trash(uploaded.Id);
                 Assert.Equal(GetFileInformationResult.FileTrashed, session.GetFileInformation(out file));
+                session.Token = new OAuthSession { AccessToken = "revoked", RefreshToken = "revoked" };
+                Assert.Equal(GetFileInformationResult.Unauthorized, session.GetFileInformation(out file));
             }
         }
 
