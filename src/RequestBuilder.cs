@@ -81,7 +81,7 @@ namespace Box.FileSharing.Providers.V2
                 .AddUrlSegment("file id", id)
                 .AddBody(new
                 {
-                    shared_link = "null"
+                    shared_link = (object)null
                 });
 
             return result;

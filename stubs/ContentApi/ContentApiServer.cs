@@ -275,8 +275,15 @@ namespace ContentApi
                     return;
                 case "PUT files/{id}":
                 case "PUT folders/{id}":
-                    Update(item, json);
-                    Answer(response, 200, item.ToJson());
+                    if (Update(item, json))
+                    {
+                        Answer(response, 200, item.ToJson());
+                    }
+                    else
+                    {
+                        Answer(response, 400, Error(400, "bad_request"));
+                    }
+
                     return;
             }
 
@@ -382,9 +389,10 @@ namespace ContentApi
 
         /// <summary>
         /// Applies a PUT body: a "lock" object locks and null unlocks; a "shared_link" object
-        /// gives the item a link, and null or "null" removes it
+        /// gives the item a link, and null removes it; any other shared_link is refused
         /// </summary>
-        private void Update(StoredItem item, JObject json)
+        /// <returns>False when the body is refused</returns>
+        private bool Update(StoredItem item, JObject json)
         {
             JToken value;
             if (json.TryGetValue("lock", out value))
@@ -394,8 +402,15 @@ namespace ContentApi
 
             if (json.TryGetValue("shared_link", out value))
             {
+                if (value.Type != JTokenType.Object && value.Type != JTokenType.Null)
+                {
+                    return false;
+                }
+
                 item.SharedLinkUrl = value.Type == JTokenType.Object ? BaseUrl + "/s/" + Guid.NewGuid().ToString("N") : null;
             }
+
+            return true;
         }
     }
 }
