@@ -152,9 +152,12 @@ namespace Box.FileSharing.Providers.V2
         /// <param name="progress">The progress object</param>
         /// <param name="versionId">The version of the file to be downloaded</param>
         /// <returns>The <see cref="Task"/></returns>
-        public Task DownloadFile(FileSession session, string fileName, CancellationToken cancellationToken, IBoxProgress<int> progress, string versionId)
+        public async Task DownloadFile(FileSession session, string fileName, CancellationToken cancellationToken, IBoxProgress<int> progress, string versionId)
         {
+            // The web client and the token's registration are disposed once the download ends.
+            // Cancelling the token aborts the transfer through CancelAsync.
             using (var webClient = new WebClient { Proxy = session.ClientInfo.Proxy })
+            using (cancellationToken.Register(webClient.CancelAsync))
             {
                 if (session.ClientInfo.UserAgent != null)
                 {
@@ -170,9 +173,6 @@ namespace Box.FileSharing.Providers.V2
                     // Reports WebClient's own percentage, not a byte count.
                     webClient.DownloadProgressChanged += (sender, e) => progress.Report(e.ProgressPercentage);
                 }
-
-                // Cancelling the token aborts the transfer through CancelAsync.
-                cancellationToken.Register(webClient.CancelAsync);
 
                 // When an access code is present it replaces the shared link in the BoxApi header.
                 // Neither is sent when SharedLink is null, even if an access code is set.
@@ -190,7 +190,7 @@ namespace Box.FileSharing.Providers.V2
 
                 // The version query parameter is always appended, so a null versionId gives an
                 // empty version= value.
-                return Task.Run(() => webClient.DownloadFileTaskAsync(new Uri(string.Format("{0}/files/{1}/content?version={2}", session.ClientInfo.ContentBaseUrl, session.FileID, versionId)), fileName));
+                await Task.Run(() => webClient.DownloadFileTaskAsync(new Uri(string.Format("{0}/files/{1}/content?version={2}", session.ClientInfo.ContentBaseUrl, session.FileID, versionId)), fileName));
             }
         }
 
