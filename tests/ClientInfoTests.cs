@@ -8,7 +8,7 @@ namespace Box.FileSharing.Providers.V2.Tests
     using Xunit;
 
     /// <summary>
-    /// J1: client settings from configuration, the registry and the built-in values
+    /// Client settings from configuration, the registry and the built-in values
     /// </summary>
     public class ClientInfoTests
     {

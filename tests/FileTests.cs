@@ -8,8 +8,7 @@ namespace Box.FileSharing.Providers.V2.Tests
     using Xunit;
 
     /// <summary>
-    /// J6 file information, J7 upload, J8 new version, J9 download, J10 lock, J11 shared links,
-    /// J12 event options
+    /// File information, upload, new version, download, lock, shared links and event options
     /// </summary>
     public class FileTests
     {

@@ -8,7 +8,7 @@ namespace Box.FileSharing.Providers.V2.Tests
     using Xunit;
 
     /// <summary>
-    /// J2 sign in with an authorization code, J5 current user
+    /// Sign in with an authorization code, and the current user
     /// </summary>
     public class SessionTests
     {

@@ -7,7 +7,7 @@ namespace Box.FileSharing.Providers.V2.Tests
     using Xunit;
 
     /// <summary>
-    /// J3: a session resumed from the token stored under the document's folder
+    /// A session resumed from the token stored under the document's folder
     /// </summary>
     public class StoredTokenTests
     {
