@@ -23,7 +23,7 @@ namespace Box.FileSharing.Providers.V2
         {
             // RestSharp's deserializer reads the response Content, so the raw string is wrapped in
             // a minimal response object.
-            return deserializer.Deserialize<T>(new MyClass(content));
+            return deserializer.Deserialize<T>(new ContentOnlyResponse(content));
         }
 
         /// <summary>
@@ -31,9 +31,9 @@ namespace Box.FileSharing.Providers.V2
         /// of 0. Cookies and Headers have no setter and are always null, so a deserializer that
         /// reads them would throw.
         /// </summary>
-        private class MyClass : IRestResponse
+        private class ContentOnlyResponse : IRestResponse
         {
-            public MyClass(string content)
+            public ContentOnlyResponse(string content)
             {
                 // Content is the only value set; the wrapper stands in for a real response solely
                 // so the string can be deserialized.
