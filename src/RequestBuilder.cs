@@ -135,7 +135,7 @@ namespace Box.FileSharing.Providers.V2
                 };
 
             // IsDownloadPrevented is false, so the lock leaves downloads allowed.
-            var lockB = new BoxSetLock
+            var setLock = new BoxSetLock
             {
                 Lock = new BoxSetLock.BoxLock
                 {
@@ -144,7 +144,7 @@ namespace Box.FileSharing.Providers.V2
                 }
             };
 
-            request.AddBody(lockB);
+            request.AddBody(setLock);
 
             return request;
         }
@@ -167,12 +167,12 @@ namespace Box.FileSharing.Providers.V2
                     JsonSerializer = new BoxJsonDeserializer(NullValueHandling.Include)
                 };
 
-            var lockB = new BoxSetLock
+            var setLock = new BoxSetLock
             {
                 Lock = null
             };
 
-            request.AddBody(lockB);
+            request.AddBody(setLock);
 
             return request;
         }
