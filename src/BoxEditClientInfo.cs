@@ -53,8 +53,8 @@ namespace Box.FileSharing.Providers.V2
 		{
 			// Built-in values are used unless the "api/v2" section supplies a non-empty clientId
 			// or clientSecret.
-			var clientId = (string)Constants.ClientId;
-			var clientSecret = (string)Constants.ClientSecret;
+			var clientId = Constants.ClientId;
+			var clientSecret = Constants.ClientSecret;
 
 			var section = configurationManagerWrapper.GetSection("api/v2");
 			if (!string.IsNullOrEmpty((string)section["clientId"]))

@@ -395,9 +395,8 @@ namespace Box.FileSharing.Providers.V2
                 request.ContentType = "multipart/form-data; boundary=" + borderText;
                 request.Method = "POST";
                 request.ContentLength = length;
-                // -1 is Timeout.Infinite, so long uploads are not cut off by the default request
-                // timeout.
-                request.Timeout = -1;
+                // Long uploads are not cut off by the default request timeout.
+                request.Timeout = Timeout.Infinite;
                 // With buffering on, the written body is also held in memory.
                 request.AllowWriteStreamBuffering = true;
 
@@ -408,7 +407,7 @@ namespace Box.FileSharing.Providers.V2
                     // An empty file gives a zero-length buffer, so the loop reads nothing and only
                     // the header and footer are sent.
                     var buffer = new byte[(int)Math.Min(8192L, size)];
-                    long dSize = 0;
+                    long sentBytes = 0;
                     int readBytes;
 
                     // Cancellation is checked before each read, so at most one more 8 KB chunk is
@@ -416,12 +415,12 @@ namespace Box.FileSharing.Providers.V2
                     while (!cancellationToken.IsCancellationRequested && (readBytes = fs.Read(buffer, 0, buffer.Length)) > 0)
                     {
                         stream.Write(buffer, 0, readBytes);
-                        dSize += readBytes;
+                        sentBytes += readBytes;
 
                         if (progress != null)
                         {
                             // The percentage is of the file's bytes, so a finished upload ends at 100.
-                            progress.Report((int)(((double)dSize / size) * 100));
+                            progress.Report((int)(((double)sentBytes / size) * 100));
                         }
                     }
 
@@ -506,7 +505,7 @@ namespace Box.FileSharing.Providers.V2
 
                 // The upload response is a collection whose first entry is the file; an empty
                 // entries list makes First throw.
-                BoxFile box_file = (new BoxJsonDeserializer(NullValueHandling.Ignore)).Deserialize<BoxCollection<BoxFile>>(responseBody).entries.First();
+                BoxFile box_file = new BoxJsonDeserializer(NullValueHandling.Ignore).Deserialize<BoxCollection<BoxFile>>(responseBody).entries.First();
 
                 return new BoxResponse<BoxFile>()
                 {
@@ -650,7 +649,7 @@ namespace Box.FileSharing.Providers.V2
         {
             var rest_client = new RestClient(url)
             {
-                Proxy = (session.ClientInfo.Proxy)
+                Proxy = session.ClientInfo.Proxy
             };
 
             // A null UserAgent keeps RestSharp's default.
